@@ -260,10 +260,11 @@ public class CGameTests : IDisposable
         Load( "iSaveScore=10" );
         int[] aMelody = StartRun();
         Match kHint = Regex.Match( Play( "show" ), @"bg_sound_0(\d) \[sound_0([1-8])\]" );
-        string sSlot = "bg_sound_0" + kHint.Groups[1].Value;
-        string sTile = kHint.Groups[2].Value;
-        Assert.Empty( Sounds( Play( "drag btn_sound_0" + ( int.Parse( sTile ) % 8 + 1 ) + " " + sSlot, "wait 2" ) ) );
-        Assert.True( Shows( sSlot + " [sound_0" + sTile + "]" ) );
+        int iSlot = int.Parse( kHint.Groups[1].Value );
+        // The answer then drops a wrong tile on the hint slot, which must not count.
+        aMelody[iSlot - 1] = int.Parse( kHint.Groups[2].Value ) % 8 + 1;
+        Play( "drag btn_sound_0" + aMelody[iSlot - 1] + " bg_sound_0" + iSlot );
+        Assert.True( Shows( kHint.Value ) );
         Answer( aMelody, true );
         Play( "wait 8" );
         Assert.True( Shows( "text_stage \"12\"" ) );
