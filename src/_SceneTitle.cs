@@ -607,8 +607,8 @@ public class _SceneTitle : MonoBehaviour
     void Start()
     {
         banner_id = "YOUR_AD_UNIT_ID";
-        // The interstitial is requested once, here. SetPlayMode_Appear shows it only when it has
-        // loaded.
+        // The first interstitial is requested here. SetPlayMode_Appear shows it only when it has
+        // loaded, then requests the next one.
         ADView = new GoogleMobileAds.Api.InterstitialAd( banner_id );
         GoogleMobileAds.Api.AdRequest request = new GoogleMobileAds.Api.AdRequest.Builder().Build();
         ADView.LoadAd( request );
@@ -885,6 +885,8 @@ public class _SceneTitle : MonoBehaviour
             if ( ADView.IsLoaded() )
             {
                 ADView.Show();
+                ADView = new GoogleMobileAds.Api.InterstitialAd( banner_id );
+                ADView.LoadAd( new GoogleMobileAds.Api.AdRequest.Builder().Build() );
             }
         }
         StartCoroutine( Coroutine_Appear() );
@@ -1266,8 +1268,8 @@ public class _SceneTitle : MonoBehaviour
 
         // Hint positions are drawn at random from 1..4 and redrawn when the draw lands past
         // keyCount or on a slot already marked, so exactly hintCount distinct slots among the
-        // first keyCount become hints. When every note is a hint, all four flags are set at once,
-        // and this loop ends only if that branch is left.
+        // first keyCount become hints. When every note is a hint, all four flags are set at once
+        // and the loop ends.
         while ( i < hintCount )
         {
             _num = UnityEngine.Random.Range( 1 , 5 );
@@ -1278,6 +1280,7 @@ public class _SceneTitle : MonoBehaviour
                 bHint_02 = true;
                 bHint_03 = true;
                 bHint_04 = true;
+                break;
             }
             else
             {
@@ -1619,11 +1622,11 @@ public class _SceneTitle : MonoBehaviour
                 yield break;
             }
             string zone = null;
-            // With no rewarded ad ready, there is no continue offer and the game goes to the
-            // lobby.
+            // With no rewarded ad ready, there is no continue offer and the game returns to the
+            // title, then the lobby.
             if ( !UnityEngine.Advertisements.Advertisement.IsReady( zone ) )
             {
-                SetMode( iGameMode_lobby );
+                SetMode( iGameMode_notice );
                 yield break;
             }
             StartCoroutine( Coroutine_Continue() );

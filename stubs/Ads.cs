@@ -1,5 +1,6 @@
 // Stand-ins for Google Mobile Ads (interstitials) and Unity Ads (rewarded videos): an ad shown is
-// printed, and a video always runs to its end. Not the ad services; only what the game calls.
+// printed, and a video always runs to its end. No video is ready while UNITYADS_NO_FILL=1.
+// Not the ad services; only what the game calls.
 using System;
 using UnityEngine;
 
@@ -72,7 +73,7 @@ namespace UnityEngine.Advertisements
 
         public static bool IsReady( string placementId )
         {
-            return bInitialized;
+            return bInitialized && Environment.GetEnvironmentVariable( "UNITYADS_NO_FILL" ) != "1";
         }
 
         public static void Show( string placementId, ShowOptions options )

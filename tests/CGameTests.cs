@@ -19,6 +19,7 @@ public class CGameTests : IDisposable
     {
         Environment.SetEnvironmentVariable( "PLAYERPREFS_FILE", sPrefsFile );
         Environment.SetEnvironmentVariable( "PLAYGAMES_NO_ACCOUNT", null );
+        Environment.SetEnvironmentVariable( "UNITYADS_NO_FILL", null );
         Console.SetOut( kOutput );
     }
 
@@ -174,6 +175,12 @@ public class CGameTests : IDisposable
         Play( "wait 3" );
         Assert.True( Shows( "text_count \"0\"" ) );
         Play( "wait 1.1" );
+        Assert.True( Shows( "UI_title" ) );
+        Assert.False( Shows( "bg_popup_continue" ) );
+        // With no video ready there is no offer, and the title comes back at once.
+        Environment.SetEnvironmentVariable( "UNITYADS_NO_FILL", "1" );
+        Answer( StartRun(), false );
+        Play( "wait 8" );
         Assert.True( Shows( "UI_title" ) );
         Assert.False( Shows( "bg_popup_continue" ) );
     }
