@@ -9,7 +9,7 @@ public class _SceneTitle : MonoBehaviour
 {
     static GoogleMobileAds.Api.BannerView _BannerView;
     static GoogleMobileAds.Api.InterstitialAd ADView;
-    string banner_id = "YOUR_AD_UNIT_ID";
+    string interstitial_id = "YOUR_AD_UNIT_ID";
     private const int iGameMode_notice = 1;
     private const int iGameMode_login = 2;
     private const int iGameMode_lobby = 3;
@@ -606,10 +606,10 @@ public class _SceneTitle : MonoBehaviour
 
     void Start()
     {
-        banner_id = "YOUR_AD_UNIT_ID";
+        interstitial_id = "YOUR_AD_UNIT_ID";
         // The first interstitial is requested here. SetPlayMode_Appear shows it only when it has
         // loaded, then requests the next one.
-        ADView = new GoogleMobileAds.Api.InterstitialAd( banner_id );
+        ADView = new GoogleMobileAds.Api.InterstitialAd( interstitial_id );
         GoogleMobileAds.Api.AdRequest request = new GoogleMobileAds.Api.AdRequest.Builder().Build();
         ADView.LoadAd( request );
     }
@@ -878,14 +878,14 @@ public class _SceneTitle : MonoBehaviour
         StartCoroutine( Coroutine_Direction() );
         int _num = UnityEngine.Random.Range( 0 , 15 );
         // From score 4 on, an interstitial ad shows with chance 2/15, since Random.Range(0, 15)
-        // yields 0..14 and only 0 and 1 pass. It shows only if it finished loading in Start.
+        // yields 0..14 and only 0 and 1 pass. It shows only if the requested ad has loaded.
         if ( iScore >= 4 && _num < 2)
         {
             
             if ( ADView.IsLoaded() )
             {
                 ADView.Show();
-                ADView = new GoogleMobileAds.Api.InterstitialAd( banner_id );
+                ADView = new GoogleMobileAds.Api.InterstitialAd( interstitial_id );
                 ADView.LoadAd( new GoogleMobileAds.Api.AdRequest.Builder().Build() );
             }
         }
